@@ -1,8 +1,5 @@
 using System.Windows;
 using GalaSoft.MvvmLight.Threading;
-using NPU.Resources;
-using NPU.Domain;
-using NPU.ViewModel;
 
 namespace Network_Parameter_Utility
 {

@@ -1,8 +1,6 @@
 namespace Network_Parameter_Utility.View
 {
     using Network_Parameter_Utility.ViewModel;
-    using NPU.Resources;
-    using NPU.ViewModel;
     using System;
     using System.Security.AccessControl;
     using System.Windows;
