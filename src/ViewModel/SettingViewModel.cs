@@ -714,7 +714,7 @@ namespace Network_Parameter_Utility.ViewModel
                             // 16-character string passes.
                             if ((strValue == null) ? (MinValue.Value != 0) : ((strValue.Length < MinValue.Value) || (strValue.Length > MaxValue.Value)))
                             {
-                                error = string.Format(ErrorStrings.TEXT_OUT_OF_RANGE, MinValue.Value, MaxValue.Value);
+                                error = string.Format(ErrorStrings.TEXT_OUT_OF_RANGE, MaxValue.Value);
                             }
 
                             break;
