@@ -4,7 +4,6 @@ namespace Network_Parameter_Utility.Tests
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Threading;
-    using GalaSoft.MvvmLight;
     using ICC_Discovery_Library;
     using Network_Parameter_Utility.ViewModel;
     using Xunit;
@@ -33,17 +32,6 @@ namespace Network_Parameter_Utility.Tests
             var device = new IccOnlineDevice(1, 2);
             device.ManagementInterface.SetPortStatistics(port, tx, rx, err);
             return device;
-        }
-
-        private class Parent : ObservableObject
-        {
-            private IccOnlineDevice _onlineDevice;
-
-            public IccOnlineDevice OnlineDevice
-            {
-                get { return _onlineDevice; }
-                set { _onlineDevice = value; RaisePropertyChanged("OnlineDevice"); }
-            }
         }
 
         [Fact]
@@ -83,7 +71,7 @@ namespace Network_Parameter_Utility.Tests
         [Fact]
         public void NewDeviceOnTheParentPropertyIsRead()
         {
-            var parent = new Parent { OnlineDevice = Device(1, 10, 20, 3) };
+            var parent = new MainViewModel { OnlineDevice = Device(1, 10, 20, 3) };
 
             using (var viewModel = new PortDiagnosticsViewModel(parent.OnlineDevice, Ports, parent, "OnlineDevice"))
             {
