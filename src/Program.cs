@@ -21,18 +21,18 @@ namespace Network_Parameter_Utility
 
         private static Assembly OnResolveAssembly(object sender, ResolveEventArgs e)
         {
-            Assembly a = Assembly.GetExecutingAssembly();
-            AssemblyName bi = new AssemblyName(e.Name);
-            string dllName = bi.Name + ".dll";
+            Assembly executingAssembly = Assembly.GetExecutingAssembly();
+            AssemblyName assemblyName = new AssemblyName(e.Name);
+            string dllName = assemblyName.Name + ".dll";
             
             // Matches on the file-name suffix alone, so the first resource ending in the requested
             // name wins, whatever its namespace prefix.
-            var names = a.GetManifestResourceNames().Where(s => s.EndsWith(dllName));
+            var names = executingAssembly.GetManifestResourceNames().Where(s => s.EndsWith(dllName));
 
             if (names.Any())
             {
                 string resourceName = names.First();
-                using (Stream stream = a.GetManifestResourceStream(resourceName))
+                using (Stream stream = executingAssembly.GetManifestResourceStream(resourceName))
                 {
                     if (stream == null) return null;
                     byte[] block = new byte[stream.Length];
