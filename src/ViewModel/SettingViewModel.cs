@@ -278,14 +278,14 @@ namespace Network_Parameter_Utility.ViewModel
 
                 if ((_dependencySourceList != null) && (_dependencySourceList.Count > 0))
                 {
-                    foreach (SettingDependency val in _dependencySourceList)
+                    foreach (SettingDependency dependency in _dependencySourceList)
                     {
                         // Only check dependencies that are not read-only.
-                        if (!val.IsReadOnlyDependency)
+                        if (!dependency.IsReadOnlyDependency)
                         {
                             // Read-only dependencies are skipped here, so they can disable the
                             // value while the name stays enabled.
-                            isEnabled &= val.CheckDependency();
+                            isEnabled &= dependency.CheckDependency();
                         }
 
                         if (!isEnabled)
@@ -310,11 +310,11 @@ namespace Network_Parameter_Utility.ViewModel
 
                 if ((_dependencySourceList != null) && (_dependencySourceList.Count > 0))
                 {
-                    foreach (SettingDependency val in _dependencySourceList)
+                    foreach (SettingDependency dependency in _dependencySourceList)
                     {
                         // Every dependency counts here, read-only or not, and the explicit
                         // _isValueEnabled flag is applied on top of them.
-                        isEnabled &= val.CheckDependency();
+                        isEnabled &= dependency.CheckDependency();
 
                         if (!isEnabled)
                         {
