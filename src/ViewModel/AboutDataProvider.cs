@@ -78,11 +78,11 @@ namespace Network_Parameter_Utility.ViewModel
 
 				if (_dataProvider != null && _dataProvider.Document != null)
 				{
-					var iconNode = _dataProvider.Document.SelectSingleNode("/App/AboutBanner");
+					var bannerNode = _dataProvider.Document.SelectSingleNode("/App/AboutBanner");
 
-					if (iconNode != null && !string.IsNullOrEmpty(iconNode.InnerText))
+					if (bannerNode != null && !string.IsNullOrEmpty(bannerNode.InnerText))
 					{
-						var info = new FileInfo(iconNode.InnerText);
+						var info = new FileInfo(bannerNode.InnerText);
 
 						if (info.Exists)
 						{
@@ -196,11 +196,11 @@ namespace Network_Parameter_Utility.ViewModel
 
 				if (_dataProvider != null && _dataProvider.Document != null)
 				{
-					var compNode = _dataProvider.Document.SelectSingleNode("/App/Website");
+					var websiteNode = _dataProvider.Document.SelectSingleNode("/App/Website");
 
-					if (compNode != null && !string.IsNullOrEmpty(compNode.InnerText))
+					if (websiteNode != null && !string.IsNullOrEmpty(websiteNode.InnerText))
 					{
-						result = compNode.InnerText;
+						result = websiteNode.InnerText;
 					}
 				}
 
