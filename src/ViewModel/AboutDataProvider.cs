@@ -226,8 +226,7 @@ namespace Network_Parameter_Utility.ViewModel
 
 			if (objs.Length > 0)
 			{
-				var attr = (T)objs[0];
-				var prop = attr.GetType().GetProperty(propertyName, BindingFlags.Instance | BindingFlags.Public);
+				var prop = objs[0].GetType().GetProperty(propertyName, BindingFlags.Instance | BindingFlags.Public);
 
 				if (prop != null)
 				{
